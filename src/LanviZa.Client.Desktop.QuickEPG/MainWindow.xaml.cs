@@ -60,6 +60,7 @@ namespace LanviZa.Client.Desktop.QuickEPG
                     lblGroups.Visibility = Visibility.Visible;
                     lblServerName.Visibility = Visibility.Visible;
                     cbChooseGroup.Visibility = Visibility.Visible;                    
+                    chbIsIntranet.Visibility = Visibility.Visible;
                     btnCheckServer.Visibility = Visibility.Visible;
                     btnSave.Visibility = Visibility.Visible;                    
                     tbServerName.Visibility = Visibility.Visible;
@@ -80,8 +81,8 @@ namespace LanviZa.Client.Desktop.QuickEPG
         {
             try
             {
-                if (tvWebClient == null)
-                    ConnectToService();
+                tvWebClient = null;
+                ConnectToService(IsIntranet, ServerName);
                     List<WebChannelGroup> bla = tvWebClient.GetGroups();
                     cbChooseGroup.ItemsSource = bla;
                     if (LanviZa.Client.Desktop.QuickEPG.Properties.Settings.Default.DefaultGroup != 1)
@@ -104,21 +105,21 @@ namespace LanviZa.Client.Desktop.QuickEPG
             }
         }
         //Connect To WebService
-        public void ConnectToService()
+        public void ConnectToService(bool IsIntranet, string ServerName)
         {
-            if (LanviZa.Client.Desktop.QuickEPG.Properties.Settings.Default.ServerName != "")
+            if (ServerName != "")
             {
                 try
                 {
-                    if (LanviZa.Client.Desktop.QuickEPG.Properties.Settings.Default.IsIntranet)
+                    if (IsIntranet)
                     {
                         try
                         {
-                            tvWebClient = ChannelFactory<ITVEInteraction>.CreateChannel(new BasicHttpBinding() { MaxReceivedMessageSize = 10000000 }, new EndpointAddress(string.Format(LanviZa.Client.Desktop.QuickEPG.Properties.Settings.Default.IntranetUrl, LanviZa.Client.Desktop.QuickEPG.Properties.Settings.Default.ServerName)));
+                            tvWebClient = ChannelFactory<ITVEInteraction>.CreateChannel(new BasicHttpBinding() { MaxReceivedMessageSize = 10000000 }, new EndpointAddress(string.Format(LanviZa.Client.Desktop.QuickEPG.Properties.Settings.Default.IntranetUrl, ServerName)));
                         }
                         catch (CommunicationException)
                         {
-                            tvWebClient = ChannelFactory<ITVEInteraction>.CreateChannel(new BasicHttpBinding() { MaxReceivedMessageSize = 10000000 }, new EndpointAddress(string.Format(LanviZa.Client.Desktop.QuickEPG.Properties.Settings.Default.IntranetUrl, LanviZa.Client.Desktop.QuickEPG.Properties.Settings.Default.ServerName)));
+                            tvWebClient = ChannelFactory<ITVEInteraction>.CreateChannel(new BasicHttpBinding() { MaxReceivedMessageSize = 10000000 }, new EndpointAddress(string.Format(LanviZa.Client.Desktop.QuickEPG.Properties.Settings.Default.IntranetUrl, ServerName)));
                         }
                     }
                 }
@@ -134,7 +135,7 @@ namespace LanviZa.Client.Desktop.QuickEPG
                     switch (result)
                     {
                         case MessageBoxResult.Yes:
-                            ConnectToService();
+                            ConnectToService(IsIntranet, ServerName);
                             break;
                         case MessageBoxResult.No:
                             break;
@@ -185,6 +186,7 @@ namespace LanviZa.Client.Desktop.QuickEPG
                     LanviZa.Client.Desktop.QuickEPG.Properties.Settings.Default.DefaultGroup = 1;
                 LanviZa.Client.Desktop.QuickEPG.Properties.Settings.Default.Save();
                 ChangeVisibility(Visibility.Hidden);
+                quickepg.ConnectToService();
                 quickepg.FillUserControl();
             }
         }
