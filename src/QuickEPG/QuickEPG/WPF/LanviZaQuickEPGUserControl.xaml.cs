@@ -45,6 +45,7 @@ namespace LanviZa.Client.Desktop.QuickEPG
                 if (Properties.Settings.Default.DefaultGroup >= 1)
                 {
                     _channels = tvWebClient.GetChannelsBasic(Properties.Settings.Default.DefaultGroup);
+                    _schedules = tvWebClient.GetSchedules();
                 }
 
                 if (_channels != null)
@@ -109,7 +110,7 @@ namespace LanviZa.Client.Desktop.QuickEPG
 
                                     nextToday.Background = new SolidColorBrush(Colors.Beige);
 
-                                    if (_schedules != null)
+                                    if (_schedules != null && program.IsScheduled)
                                     {
                                         if (tvWebClient == null)
                                         {
@@ -123,7 +124,7 @@ namespace LanviZa.Client.Desktop.QuickEPG
                                             mi.Header = "Stop Record";
                                             mi.Click += new RoutedEventHandler(MenuItemStopRecord_Click);
 
-                                            cm.Items[0] = mi;
+                                            cm.Items.Add(mi);
                                         }
                                     }
                                     else
@@ -153,7 +154,7 @@ namespace LanviZa.Client.Desktop.QuickEPG
                                             TreeViewItem nextToday = new TreeViewItem();
                                             ContextMenu cm = new ContextMenu();
 
-                                            if (_schedules != null)
+                                            if (_schedules != null && program.IsScheduled)
                                             {
                                                 if (tvWebClient == null)
                                                 {
@@ -167,7 +168,7 @@ namespace LanviZa.Client.Desktop.QuickEPG
                                                     mi.Header = "Stop Record";
                                                     mi.Click += new RoutedEventHandler(MenuItemStopRecord_Click);
 
-                                                    cm.Items[0] = mi;
+                                                    cm.Items.Add(mi);
                                                 }
                                             }
                                             else
@@ -241,6 +242,7 @@ namespace LanviZa.Client.Desktop.QuickEPG
                     try
                     {
                         tvWebClient.AddScheduleDetailed(program.IdChannel, program.Title, program.StartTime, program.EndTime, 0, Properties.Settings.Default.TimeBeforeSchedule, Properties.Settings.Default.TimeAfterSchedule, "", 0);             
+                        program.IsScheduled = true;
 
                         //switch menu item
                         MenuItem mi = new MenuItem();
@@ -285,6 +287,7 @@ namespace LanviZa.Client.Desktop.QuickEPG
                                 {
                                     //delete
                                     tvWebClient.CancelSchedule(program.IdProgram);
+                                    program.IsScheduled = false;
 
                                     //switch menu item
                                     MenuItem mi = new MenuItem();
@@ -325,6 +328,7 @@ namespace LanviZa.Client.Desktop.QuickEPG
 
                     tbProgramTitle.Text = program.Title;
                     tbProgramDescription.Text = program.Description;                    
+                    btnRecordSelected.Visibility = program.IsScheduled ? Visibility.Hidden : Visibility.Visible;
                 }
             }
             catch (Exception ex)
@@ -345,6 +349,7 @@ namespace LanviZa.Client.Desktop.QuickEPG
                 if (selectedWebProgram != null)
                 {
                     tvWebClient.AddScheduleDetailed(selectedWebProgram.IdChannel, selectedWebProgram.Title, selectedWebProgram.StartTime, selectedWebProgram.EndTime, 0, Properties.Settings.Default.TimeBeforeSchedule, Properties.Settings.Default.TimeAfterSchedule, "", 0);                   
+                    selectedWebProgram.IsScheduled = true;
 
                     //enable mi
                     MenuItem mi = new MenuItem();
