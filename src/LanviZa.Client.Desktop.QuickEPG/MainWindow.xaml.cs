@@ -122,6 +122,8 @@ namespace LanviZa.Client.Desktop.QuickEPG
                             tvWebClient = ChannelFactory<ITVEInteraction>.CreateChannel(new BasicHttpBinding() { MaxReceivedMessageSize = 10000000 }, new EndpointAddress(string.Format(LanviZa.Client.Desktop.QuickEPG.Properties.Settings.Default.IntranetUrl, ServerName)));
                         }
                     }
+                    else
+                        tvWebClient = ChannelFactory<ITVEInteraction>.CreateChannel(new BasicHttpBinding(BasicHttpSecurityMode.Transport) { MaxReceivedMessageSize = 10000000 }, new EndpointAddress(string.Format(LanviZa.Client.Desktop.QuickEPG.Properties.Settings.Default.InternetUrl, ServerName)));
                 }
                 catch (Exception)
                 {

@@ -396,6 +396,13 @@ namespace LanviZa.Client.Desktop.QuickEPG
                         tvWebClient = ChannelFactory<ITVEInteraction>.CreateChannel(basicBinding, new EndpointAddress(string.Format(Properties.Settings.Default.IntranetUrl, Properties.Settings.Default.ServerName)));
                     }
                 }
+                else
+                {
+                    //Internet
+                    BasicHttpBinding basicBinding = new BasicHttpBinding(BasicHttpSecurityMode.Transport);
+                    basicBinding.MaxReceivedMessageSize = 10000000;
+                    tvWebClient = ChannelFactory<ITVEInteraction>.CreateChannel(basicBinding, new EndpointAddress(string.Format(Properties.Settings.Default.InternetUrl, Properties.Settings.Default.ServerName)));
+                }
             }                
             catch (Exception)
             {
