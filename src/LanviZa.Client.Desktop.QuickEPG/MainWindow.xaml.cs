@@ -83,13 +83,13 @@ namespace LanviZa.Client.Desktop.QuickEPG
             {
                 tvWebClient = null;
                 ConnectToService(IsIntranet, ServerName);
-                    List<WebChannelGroup> bla = tvWebClient.GetGroups();
-                    cbChooseGroup.ItemsSource = bla;
+                    List<WebChannelGroup> groups = tvWebClient.GetGroups();
+                    cbChooseGroup.ItemsSource = groups;
                     if (LanviZa.Client.Desktop.QuickEPG.Properties.Settings.Default.DefaultGroup != 1)
                     {
-                        for (int i = 0; i < bla.Count; i++)
+                        for (int i = 0; i < groups.Count; i++)
                         {
-                            if (LanviZa.Client.Desktop.QuickEPG.Properties.Settings.Default.DefaultGroup == bla[i].IdGroup)
+                            if (LanviZa.Client.Desktop.QuickEPG.Properties.Settings.Default.DefaultGroup == groups[i].IdGroup)
                             {
                                 cbChooseGroup.SelectedIndex = i;
                                 break;
