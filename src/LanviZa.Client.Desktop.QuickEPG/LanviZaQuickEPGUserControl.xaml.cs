@@ -233,12 +233,6 @@ namespace LanviZa.Client.Desktop.QuickEPG
                 {
                     WebProgramBasic program = (WebProgramBasic)programitem.Tag;
 
-                    DateTime start = program.StartTime;
-                    start.AddMinutes(Properties.Settings.Default.TimeBeforeSchedule * -1);
-
-                    DateTime end = program.EndTime;
-                    end.AddMinutes(Properties.Settings.Default.TimeBeforeSchedule);
-
                     try
                     {
                         tvWebClient.AddScheduleDetailed(program.IdChannel, program.Title, program.StartTime, program.EndTime, 0, Properties.Settings.Default.TimeBeforeSchedule, Properties.Settings.Default.TimeAfterSchedule, "", 0);             
