@@ -55,7 +55,7 @@ namespace LanviZa.Client.Desktop.QuickEPG
             }
             catch (Exception ex)
             {
-                System.Windows.MessageBox.Show("Error in filling UserControl: " + ex.Message + ex.StackTrace.ToString());
+                System.Windows.MessageBox.Show("Error in filling UserControl: " + ex.Message + ex.StackTrace);
             }
         }
 
@@ -192,7 +192,7 @@ namespace LanviZa.Client.Desktop.QuickEPG
                     }
                     catch (Exception ex)
                     {
-                        System.Windows.MessageBox.Show("Error in filling treeview" + ex.Message + ex.StackTrace.ToString());
+                        System.Windows.MessageBox.Show("Error in filling treeview" + ex.Message + ex.StackTrace);
                     }
 
                     tVEpg.Items.Add(channelNode);
